@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using AdmobAds;
+using static AdmobAds;
 using Crosstales.RTVoice;
 using GooglePlayGames;
 using UnityEngine;
@@ -798,6 +798,16 @@ public class ControllerArcade : MonoBehaviour
 
   private void SetBonusState(string bonusName, bool enable)
   {
+    if (bonusName == "aimBonus")
+    {
+      bonusAimActive = enable;
+      bonusAimThrows = comboHits_bonusAim = 0;
+    }
+    else if (bonusName == "targetBonus")
+    {
+      bonusTargetActive = enable;
+      bonusTargetThrows = comboHits_bonusTarget = 0;
+    }
     if (!enable)
       return;
     SoundController.data.PlayBonusOpen();
