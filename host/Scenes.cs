@@ -233,7 +233,9 @@ public static class Scenes
         s.TPV_CrossHair = Make("TPV_CrossHair", null);
         Make("CrossHairSprite", s.TPV_CrossHair.transform, default, typeof(SpriteRenderer));
         s.TPV_CrossHair.SetActive(false);
+        // Turned half a turn, so the crosshair pushed along its -z goes out in front of the camera.
         GameObject holder = Make("FPV_Holder", c.camera.transform);
+        holder.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         s.FPV_CrossHair = Make("FPV_CrossHair", holder.transform, default, typeof(SpriteRenderer));
         s.ExtendedCrosshairPrefab = Engine.Asset(() => new GameObject("Dot", typeof(SpriteRenderer)));
         s.ArrowPrefab = Engine.Asset(() =>
