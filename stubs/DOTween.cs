@@ -70,7 +70,7 @@ namespace DG.Tweening
         {
             Vector3 start = Vector3.zero;
             return DOTweenComponent.Add(target, duration, () => start = target.localScale,
-                t => target.localScale = start + punch * Mathf.Sin(Mathf.PI * vibrato * t));
+                t => target.localScale = t < 1f ? start + punch * Mathf.Sin(Mathf.PI * vibrato * t) : start);
         }
 
         public static Tweener DOBlendableLocalRotateBy(this Transform target, Vector3 byValue, float duration)
