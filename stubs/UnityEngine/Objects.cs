@@ -154,7 +154,6 @@ namespace UnityEngine
         }
 
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 
         public T GetComponentInParent<T>() where T : Component

@@ -35,7 +35,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => down;
         public static bool GetMouseButtonUp(int button) => up;
-        public static bool GetMouseButton(int button) => held;
         public static bool GetKeyDown(string name) => key != KeyCode.None && string.Equals(key.ToString(), name, StringComparison.OrdinalIgnoreCase);
         public static bool GetKey(KeyCode code) => key == code;
 
@@ -99,9 +98,15 @@ namespace UnityEngine
     {
         public static string identifier = "com.example.archery";
 
-        /// <summary>Set from the ARCHERY_DATA setting, so each run and test picks its folder.</summary>
-        public static string persistentDataPath = Environment.GetEnvironmentVariable("ARCHERY_DATA")
+        static string dataPath = Environment.GetEnvironmentVariable("ARCHERY_DATA")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "archery");
+
+        /// <summary>Set from the ARCHERY_DATA setting, so each run and test picks its folder.</summary>
+        public static string persistentDataPath
+        {
+            get => Directory.CreateDirectory(dataPath).FullName;
+            set => dataPath = value;
+        }
 
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
 
@@ -136,7 +141,6 @@ namespace UnityEngine
 
         static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
         }
 
