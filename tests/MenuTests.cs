@@ -102,7 +102,7 @@ public class MenuTests
     [Fact]
     public void Load_scene_by_build_index()
     {
-        MenuController m = Menu();
+        Menu();
         World.Do("click MenuController.LoadScene 5");
         Assert.Equal("My_1V1_Mode", SceneManager.GetActiveScene().name);
     }
