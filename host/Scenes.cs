@@ -204,6 +204,8 @@ public static class Scenes
         ground.GetComponent<BoxCollider>().size = new Vector3(400f, 1f, 60f);
         // A full draw pulls the arrow 0.49 across, so the bow stands that far off the target's line.
         BoxCollider spawn = Make("SpawnPoint", null, new Vector3(40f, 2f, 0.49f), typeof(BoxCollider)).GetComponent<BoxCollider>();
+        // The spawn area only marks where arrows appear; it must not stop them.
+        spawn.enabled = false;
 
         // The target's up axis faces the archer: its local x is up and local z across.
         GameObject target = Make("Target", null, new Vector3(0f, 3f, 0f), typeof(Target), typeof(Animator));

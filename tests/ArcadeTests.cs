@@ -69,6 +69,14 @@ public class ArcadeTests
     }
 
     [Fact]
+    public void Medium_draw_flies_past_the_spawn_point()
+    {
+        Level(7);
+        World.Shoot("0.62", "0.47", "3");
+        Assert.True(Engine.objects.First(go => go.name == "Arrow(Clone)").transform.position.x < 20f);
+    }
+
+    [Fact]
     public void Drag_into_the_screen_edge_cancels_the_shot()
     {
         Level(1);
