@@ -23,9 +23,9 @@ public class HUDFPS : MonoBehaviour
     void Update()
     {
         timeleft -= Time.deltaTime;
-        // Multiplying by timeScale scales the reading with game speed: at 1.5x, 60 real frames
-        // read as 90; at scale 0 it reads 0.
-        accum += Time.timeScale / Time.deltaTime;
+        // deltaTime carries timeScale too, so this reads the real frame rate; a paused frame
+        // (scale 0, delta 0) reads 0.
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

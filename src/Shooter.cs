@@ -209,14 +209,16 @@ public class Shooter : MonoBehaviour
             float nextPosX = Camera.main.ScreenToViewportPoint(Input.mousePosition).x;
             float nextPosY = Camera.main.ScreenToViewportPoint(Input.mousePosition).y;
 
-            // A finger within 2% of any screen edge cancels the draw. Clearing isPressed keeps the
-            // release from shooting.
+            // A finger within 2% of any screen edge cancels the draw and zooms back out. Clearing
+            // isPressed keeps the release from shooting.
             if (nextPosY < 0.02f || nextPosY > 0.98f ||
                nextPosX < 0.02f || nextPosX > 0.98f)
             {
                 outOfscreen = true;
                 isPressed = false;
                 ClearAim();
+                Bow.GetComponent<Animator>().Play("Bow_Back_Clip");
+                Camera.main.fieldOfView = 110;
             }
             else
             {
@@ -290,17 +292,17 @@ public class Shooter : MonoBehaviour
             }
         }
         
-        AddPoolArrow(newPos);
+        AddPoolArrow(newPos, lifeTime);
     }
 
-    void AddPoolArrow(Vector3 newPos)
+    void AddPoolArrow(Vector3 newPos, float lifeTime)
     {
         // The new arrow starts inactive so the repeated SpawnArrow call picks it. The pool grows
         // by one only when every arrow is in use.
         GameObject newArrow = Instantiate(ArrowPrefab) as GameObject;
         newArrow.SetActive(false);
         Arrows.Add(newArrow);
-        SpawnArrow(newPos);
+        SpawnArrow(newPos, lifeTime);
     }
    
     void Shoot() 

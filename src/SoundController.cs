@@ -38,7 +38,7 @@ public class SoundController : MonoBehaviour
         ShuffleTracks();
         PlayNextTrack();
 
-        // This runs after PlayNextTrack, so the saved volume replaces the 0.3 set there.
+        // The sliders show the saved volumes.
         musicSource.volume = musicVolumeSlider.value = IO.data.music_volume;
         soundVolumeSlider.value = IO.data.sound_volume;
 
@@ -101,7 +101,7 @@ public class SoundController : MonoBehaviour
 
         musicSource.clip = tracks[track_id];
         musicSource.Play();
-           musicSource.volume = 0.3f;
+           musicSource.volume = IO.data.music_volume;
     }
 
     public void PlayArrowShot()

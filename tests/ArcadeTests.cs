@@ -83,6 +83,8 @@ public class ArcadeTests
         World.Do("press 0.5 0.5", "drag 0.99 0.45", "release 0.99 0.45");
         Assert.True(Shooter.shooterr.currentArrow.GetComponent<Rigidbody>().isKinematic);
         Assert.False(Shooter.shooterr.TPV_CrossHair.activeSelf);
+        Assert.Equal(110f, Camera.main.fieldOfView);
+        Assert.Equal("Bow_Back_Clip", Shooter.shooterr.Bow.GetComponent<Animator>().state);
     }
 
     [Fact]

@@ -40,6 +40,9 @@ public class SoundSaveTests
         Assert.Equal(0.7f, s.soundSources[2].volume);
         Assert.Equal(0.2f, IO.data.music_volume);
         Assert.Equal(0.7f, IO.data.sound_volume);
+        s.musicSource.Stop();
+        World.Do("wait 0.1");
+        Assert.Equal(0.2f, s.musicSource.volume);
     }
 
     [Fact]
