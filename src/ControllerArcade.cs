@@ -520,9 +520,9 @@ public class ControllerArcade : MonoBehaviour
   /// </summary>
   private void Hit(int targetScore, float distance)
   {
-    int num = 0;
+    int bonusArrows = 0;
     ++comboHits;
-    Transform child = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0);
+    Transform arrowTip = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0);
     if (!bonusAimActive)
     {
       ++comboHits_bonusAim;
@@ -593,24 +593,24 @@ public class ControllerArcade : MonoBehaviour
       Sectors[0] = "done";
       HitSectorSprite(sectorSprites[0]);
     }
-    int num1 = 0;
+    int sectorsDone = 0;
     foreach (string sector in Sectors)
     {
       if (sector == "done")
-        ++num1;
+        ++sectorsDone;
     }
     // All five rings hit in one streak gives 5 bonus arrows. The arrow for this shot is taken
     // afterwards, so the net gain is 4.
-    if (num1 == 5)
+    if (sectorsDone == 5)
     {
       SetBonusState("sectorBonus", true);
-      num = 5;
+      bonusArrows = 5;
     }
     score += targetScore;
     // After the first hit of a combo, the value is shown with a leading plus sign.
     pop_t_targetScore.text = comboHits > 1 ? "+" + targetScore.ToString("F0") : targetScore.ToString("F0");
     pop_t_targetScore.GetComponent<RectTransform>().anchoredPosition =
-      GameController.data.WorldToCanvasPosition(child.position + new Vector3(0.0f, 1.5f, 0.0f));
+      GameController.data.WorldToCanvasPosition(arrowTip.position + new Vector3(0.0f, 1.5f, 0.0f));
     pop_t_targetScore.GetComponent<Transformer>().ScalePunch(Vector3.one, 0.5f, 1, 0.25f);
     // The popup starts turned half a turn and rotates back to upright.
     pop_t_targetScore.transform.localEulerAngles = new Vector3(0.0f, 0.0f, -180f);
@@ -618,18 +618,18 @@ public class ControllerArcade : MonoBehaviour
     if (comboHits > 1)
     {
       pop_t_comboScore.GetComponent<RectTransform>().anchoredPosition =
-        GameController.data.WorldToCanvasPosition(child.position - new Vector3(0.0f, 2f, 0.0f));
+        GameController.data.WorldToCanvasPosition(arrowTip.position - new Vector3(0.0f, 2f, 0.0f));
       pop_t_comboScore.GetComponent<Transformer>().MoveTo(
         GameController.data.WorldToCanvasPosition(scoreTxt.transform.position), 1f, 0.5f);
       // Starting at zero scale makes the scale punch grow the combo popup from nothing.
       pop_t_comboScore.transform.localScale = Vector3.zero;
       pop_t_comboScore.GetComponent<Transformer>().ScalePunch(Vector3.one, 0.5f, 1, 1f);
     }
-    if (num > 0)
+    if (bonusArrows > 0)
     {
-      UpdateArrowsCount(num);
-      pop_t_arrow.text = "+" + num;
-      pop_t_arrow.GetComponent<RectTransform>().anchoredPosition = GameController.data.WorldToCanvasPosition(child.position - new Vector3(-0.5f, 0.0f, 0.0f));
+      UpdateArrowsCount(bonusArrows);
+      pop_t_arrow.text = "+" + bonusArrows;
+      pop_t_arrow.GetComponent<RectTransform>().anchoredPosition = GameController.data.WorldToCanvasPosition(arrowTip.position - new Vector3(-0.5f, 0.0f, 0.0f));
       pop_t_arrow.GetComponent<Transformer>().MoveTo(GameController.data.WorldToCanvasPosition(arrowsCountTxt.transform.position), 1.5f, 0.5f);
       pop_t_arrow.GetComponent<Transformer>().ScalePunch(Vector3.one, 0.5f, 1, 1.5f);
     }
@@ -653,11 +653,11 @@ public class ControllerArcade : MonoBehaviour
   {
     // The arrow is taken before the popup, so running out on a miss starts game over at once.
     UpdateArrowsCount(-1);
-    Transform child = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0);
+    Transform arrowTip = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0);
     // A miss clears every combo counter. Bonus lifetimes still count the miss as a throw below.
     comboHits = comboYellowHits = comboHits_bonusTarget = comboHits_bonusAim = comboScore = 0;
     pop_t_arrow.text = "-1";
-    pop_t_arrow.GetComponent<RectTransform>().anchoredPosition = GameController.data.WorldToCanvasPosition(child.position + new Vector3(0.0f, 0.5f, 0.0f));
+    pop_t_arrow.GetComponent<RectTransform>().anchoredPosition = GameController.data.WorldToCanvasPosition(arrowTip.position + new Vector3(0.0f, 0.5f, 0.0f));
     if (bonusAimActive)
     {
       ++bonusAimThrows;
@@ -756,43 +756,41 @@ public class ControllerArcade : MonoBehaviour
   private void UpdateHItPointUI()
   {
     hitPointUI.SetActive(true);
-    GameObject gameObject = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0).gameObject;
-    GameObject go = gameObject.transform.GetChild(0).gameObject;
+    GameObject arrowTip = shooter.currentArrow.transform.GetChild(0).transform.GetChild(0).gameObject;
+    GameObject hitMarker = arrowTip.transform.GetChild(0).gameObject;
     // The hit marker is moved under the target for a moment so its localPosition is read in target
     // space. It is then put back under the arrow.
-    go.transform.parent = target.transform;
+    hitMarker.transform.parent = target.transform;
     // Target-local z maps to canvas x and target-local x maps to canvas y, at 50 canvas units per
     // world unit. A local offset of (x 0.2, z -0.1) places the marker at (-5, 10).
-    float x = go.transform.localPosition.z * 50f;
-    float y = go.transform.localPosition.x * 50f;
+    float x = hitMarker.transform.localPosition.z * 50f;
+    float y = hitMarker.transform.localPosition.x * 50f;
     hitPointUI.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
-    go.transform.parent = gameObject.transform;
+    hitMarker.transform.parent = arrowTip.transform;
     hitPointUI.GetComponent<Transformer>().ScalePunch(new Vector3(2f, 2f), 0.5f, 1);
   }
 
   private void UpdateLamps()
   {
-    int num1 = 1;
-    Image[] targetLamps1 = targetLamps;
-    foreach (Image image in targetLamps1)
+    int targetLampNumber = 1;
+    foreach (Image image in targetLamps)
     {
       // Lamp n (counting from 1) is green when the combo count is at least n. For example, 2 combo
       // hits light the first two lamps.
-      if (comboHits_bonusTarget >= num1)
+      if (comboHits_bonusTarget >= targetLampNumber)
         image.color = Color.green;
       else
         image.color = lampDefaultColor;
-      ++num1;
+      ++targetLampNumber;
     }
-    int num2 = 1;
-    Image[] aimLamps1 = aimLamps;
-    foreach (Image image in aimLamps1)
+    int aimLampNumber = 1;
+    foreach (Image image in aimLamps)
     {
-      if (comboHits_bonusAim >= num2)
+      if (comboHits_bonusAim >= aimLampNumber)
         image.color = Color.green;
       else
         image.color = lampDefaultColor;
-      ++num2;
+      ++aimLampNumber;
     }
   }
 
@@ -935,8 +933,7 @@ public class ControllerArcade : MonoBehaviour
   {
     // Shows or hides the hit marker's parent panel: it is hidden when the marker is active and
     // shown otherwise.
-    int num = hitPointUI.activeInHierarchy ? 1 : 0;
-    hitPointUI.transform.parent.gameObject.SetActive(num == 0);
+    hitPointUI.transform.parent.gameObject.SetActive(!hitPointUI.activeInHierarchy);
   }
 
   public void D_SwitchAimBonus()
