@@ -68,7 +68,7 @@ public class Shooter : MonoBehaviour
         // from index 2.
         for (int i = 0; i < trajectoryPointsCount; i++)
         {
-            GameObject newPointGameObject = Instantiate(ExtendedCrosshairPrefab) as GameObject;
+            GameObject newPointGameObject = Instantiate(ExtendedCrosshairPrefab);
             newPointGameObject.transform.parent = dotContainer.transform;
             newPointGameObject.GetComponent<Renderer>().enabled = false;
             TrajectoryPoints.Insert(i, newPointGameObject);
@@ -184,7 +184,7 @@ public class Shooter : MonoBehaviour
                 // Power grows by 100 per second while held, so it reaches the cap of 45 after
                 // about 0.45 s.
                 power += 100f * Time.deltaTime;
-                power = Mathf.Clamp(power, 0.2f, 45f);
+                power = Mathf.Clamp(power, 0.2f, maxPowerX);
             }
             else
             {
@@ -299,7 +299,7 @@ public class Shooter : MonoBehaviour
     {
         // The new arrow starts inactive so the repeated SpawnArrow call picks it. The pool grows
         // by one only when every arrow is in use.
-        GameObject newArrow = Instantiate(ArrowPrefab) as GameObject;
+        GameObject newArrow = Instantiate(ArrowPrefab);
         newArrow.SetActive(false);
         Arrows.Add(newArrow);
         SpawnArrow(newPos, lifeTime);
