@@ -57,7 +57,7 @@ public class GameController : MonoBehaviour
         // or 1.5f values.
         Time.timeScale = 1.5f;
         sensivitySlider.value = IO.data.sensivity;
-        Player_Name.text = PlayerPrefs.GetString("PlayerName").ToString();   //player name displaying in game
+        Player_Name.text = PlayerPrefs.GetString("PlayerName");   //player name displaying in game
     }
 
     void Update()
@@ -109,7 +109,7 @@ public class GameController : MonoBehaviour
         if (counter_c == 0)   //This is to run only once
         {
             Panel_Success.SetActive(true);
-            Good_Job_Text.text = "Good Job " + PlayerPrefs.GetString("PlayerName").ToString();   //Sccuess complete with player name
+            Good_Job_Text.text = "Good Job " + PlayerPrefs.GetString("PlayerName");   //Success complete with player name
             isPlaying = false;
             gameState = State.Complete;
             SoundController.data.PlayWonApplauseSound();

@@ -55,7 +55,7 @@ public class MenuController : MonoBehaviour
         if (PlayerPrefs.GetInt("RemoveAds") > 0)
         {
             RemoveAdsButtonText.text = "Ads Removed";
-            RemoveAdsButton.GetComponent<Button>().interactable = false;
+            RemoveAdsButton.interactable = false;
         }
     }
 
@@ -76,9 +76,9 @@ public class MenuController : MonoBehaviour
         }
         else   //When player save preferance of his name and flag
         {
-            Player_Name_Text.text = PlayerPrefs.GetString("PlayerName").ToString();
+            Player_Name_Text.text = PlayerPrefs.GetString("PlayerName");
         }
-        Plyer_Input.GetComponent<InputField>().text = PlayerPrefs.GetString("PlayerName").ToString();
+        Plyer_Input.text = PlayerPrefs.GetString("PlayerName");
         Country_Flag_DragDrop.value = PlayerPrefs.GetInt("CountryFlag");
         // Flag set by GameController.NextLevel; it is cleared here so the level list opens only
         // once.
@@ -214,7 +214,7 @@ public class MenuController : MonoBehaviour
     public void Profile_Btn()
     {
         ProfileScreen.SetActive(true);
-        Plyer_Input.GetComponent<InputField>().text = PlayerPrefs.GetString("PlayerName").ToString();  //for changing name
+        Plyer_Input.text = PlayerPrefs.GetString("PlayerName");  //for changing name
         //for banner ad
         if (AdmobAds.IsAdmobe)
         {
@@ -225,9 +225,9 @@ public class MenuController : MonoBehaviour
     public void Save_Profile_Btn()
     {
         // The name is saved as typed, even empty.
-        PlayerPrefs.SetString("PlayerName", Plyer_Input.GetComponent<InputField>().text.ToString());
+        PlayerPrefs.SetString("PlayerName", Plyer_Input.text);
         PlayerPrefs.SetInt("CountryFlag",Country_Flag_DragDrop.value);
-        Player_Name_Text.text = PlayerPrefs.GetString("PlayerName").ToString();
+        Player_Name_Text.text = PlayerPrefs.GetString("PlayerName");
         ProfileScreen.SetActive(false);
         // Name = 1 stops Start from resetting the name to Player.
         PlayerPrefs.SetInt("Name", 1);   //Save that user has set his name
@@ -437,7 +437,7 @@ public class MenuController : MonoBehaviour
         {
             SuccessAdsPanel.SetActive(true);
             RemoveAdsButtonText.text = "Ads Removed";
-            RemoveAdsButton.GetComponent<Button>().interactable = false;
+            RemoveAdsButton.interactable = false;
             if (AdmobAds.IsAdmobe)
             {
                 AdmobAds.Ads.ShowBottomCentreBanner();     //custom ads method
