@@ -44,16 +44,16 @@ public class IO : MonoBehaviour
 
     public void Save()
     {
-        DataFile data = new DataFile();
-        data.sensivity = sensivity;
-        data.music_volume = music_volume;
-        data.sound_volume = sound_volume;
-        data.bs_arcade = bs_arcade;
-        data.bs_time = bs_time;
-        data.bs_distance = bs_distance;
+        DataFile dataFile = new DataFile();
+        dataFile.sensivity = sensivity;
+        dataFile.music_volume = music_volume;
+        dataFile.sound_volume = sound_volume;
+        dataFile.bs_arcade = bs_arcade;
+        dataFile.bs_time = bs_time;
+        dataFile.bs_distance = bs_distance;
 
         // The whole file is rewritten on each save; a failed write throws out to the caller.
-        File.WriteAllText(Application.persistentDataPath + "/gameData.dat", JsonUtility.ToJson(data));
+        File.WriteAllText(Application.persistentDataPath + "/gameData.dat", JsonUtility.ToJson(dataFile));
     }
 
     public void Load()
@@ -62,15 +62,15 @@ public class IO : MonoBehaviour
         {
             if (File.Exists(Application.persistentDataPath + "/gameData.dat"))
             {
-                DataFile data = JsonUtility.FromJson<DataFile>(File.ReadAllText(Application.persistentDataPath + "/gameData.dat"));
+                DataFile dataFile = JsonUtility.FromJson<DataFile>(File.ReadAllText(Application.persistentDataPath + "/gameData.dat"));
 
-                sensivity = data.sensivity;
-				music_volume = data.music_volume;
-                sound_volume = data.sound_volume;
+                sensivity = dataFile.sensivity;
+				music_volume = dataFile.music_volume;
+                sound_volume = dataFile.sound_volume;
 
-                bs_arcade = data.bs_arcade;
-                bs_time = data.bs_time;
-                bs_distance = data.bs_distance;
+                bs_arcade = dataFile.bs_arcade;
+                bs_time = dataFile.bs_time;
+                bs_distance = dataFile.bs_distance;
             }
             else
             {
@@ -86,17 +86,17 @@ public class IO : MonoBehaviour
 
     public void Clear()
     {
-        DataFile data = new DataFile();
+        DataFile dataFile = new DataFile();
 
         // Defaults: sensitivity 2.5, music 0.3, sound 1, all best scores 0.
-        data.sensivity = 2.5f;
-        data.music_volume = 0.3f;
-        data.sound_volume = 1f;
-        data.bs_arcade = 0;
-        data.bs_time = 0;
-        data.bs_distance = 0;
+        dataFile.sensivity = 2.5f;
+        dataFile.music_volume = 0.3f;
+        dataFile.sound_volume = 1f;
+        dataFile.bs_arcade = 0;
+        dataFile.bs_time = 0;
+        dataFile.bs_distance = 0;
 
-        File.WriteAllText(Application.persistentDataPath + "/gameData.dat", JsonUtility.ToJson(data));
+        File.WriteAllText(Application.persistentDataPath + "/gameData.dat", JsonUtility.ToJson(dataFile));
 
         // Reloads the written file into the fields; if Load then fails it calls Clear again, with
         // no limit.
